@@ -74,6 +74,11 @@ public class LevelScore : MonoBehaviour
 		Game.instance.Resume();
 	}
 
+	public void OnRestartButtonPressed()
+	{
+		Application.LoadLevel("Game");
+	}
+
 	public void OnBuyEMPButtonPressed()
 	{
 	}

@@ -70,7 +70,7 @@ public class MouseSelector : MonoBehaviour
                     // The Repairing flag blocks a second repair coroutine on the same part from
                     // repeated clicks.
                     StartCoroutine(GridHover.ShipComponent.Repair());
-                    AudioHandler.instance.PlayAudio(eAudioClip.RepairStart);
+                    AudioHandler.instance.PlayAudio((int)AudioHandler.AudioClips.RepairStart);
                 }
             }
             else if (!_ControlsHover)

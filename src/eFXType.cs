@@ -1,0 +1,6 @@
+public enum eFXType
+{
+	Projectile,
+	Beam,
+	LightningGun,
+}

@@ -1,0 +1,10 @@
+public enum eGridType
+{
+	Empty,
+	Main,
+	Turret1,
+	Turret2,
+	Turret3,
+	Energy,
+	Shield,
+}
