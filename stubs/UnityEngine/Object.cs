@@ -210,7 +210,7 @@ namespace UnityEngine
 
         private void Collect<T>(List<T> found) where T : Component
         {
-            if (!_activeSelf)
+            if (!_activeSelf || _dying)
                 return;
             foreach (Component component in _components)
                 if (component is T)
