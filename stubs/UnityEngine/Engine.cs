@@ -300,7 +300,7 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Console.Error.WriteLine(exception);
+            Console.Error.WriteLine(exception.GetType().Name + ": " + exception.Message);
         }
     }
 }
