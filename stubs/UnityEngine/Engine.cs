@@ -256,9 +256,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
-        Return,
-        Escape,
         Space,
     }
 

@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): vectors, quaternions, Mathf, Color, Random and AnimationCurve, written from the calls the game makes.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -9,16 +8,12 @@ namespace UnityEngine
         public float x, y, z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
-        public static Vector3 back => new Vector3(0f, 0f, -1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
-        public static Vector3 down => new Vector3(0f, -1f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
 
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => Mathf.Sqrt(sqrMagnitude);
@@ -50,13 +45,8 @@ namespace UnityEngine
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
-
         public override bool Equals(object other) => other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
 
     public struct Vector2
@@ -83,8 +73,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
 
     public struct Quaternion
@@ -217,9 +205,6 @@ namespace UnityEngine
             }
             return d >= 360f || d == 0f ? 0f : d;
         }
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 
     public static class Mathf
@@ -227,14 +212,10 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
         public static float Min(float a, float b) => a < b ? a : b;
-        public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
         public static float Max(params float[] values)
         {
             float m = values.Length > 0 ? values[0] : 0f;
@@ -252,8 +233,6 @@ namespace UnityEngine
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static bool Approximately(float a, float b) =>
-            Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
     }
 
     public struct Color
@@ -266,54 +245,44 @@ namespace UnityEngine
         public static Color white => new Color(1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f);
-        public static Color gray => grey;
-        public static Color red => new Color(1f, 0f, 0f);
         public static Color green => new Color(0f, 1f, 0f);
-        public static Color blue => new Color(0f, 0f, 1f);
-        public static Color yellow => new Color(1f, 0.92f, 0.016f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
     public static class Random
     {
-        private static int s_Seed = Environment.TickCount;
-        private static System.Random s_Generator = new System.Random(s_Seed);
+        private static int _Seed = Environment.TickCount;
+        private static System.Random _Generator = new System.Random(_Seed);
 
         public static int seed
         {
-            get => s_Seed;
+            get => _Seed;
             set
             {
-                s_Seed = value;
-                s_Generator = new System.Random(value);
+                _Seed = value;
+                _Generator = new System.Random(value);
             }
         }
 
-        public static float value => (float)s_Generator.NextDouble();
+        public static float Range(float min, float max) => min + (max - min) * (float)(_Generator.Next(0x1000001) / (double)0x1000000);
 
-        public static float Range(float min, float max) => min + (max - min) * (float)(s_Generator.Next(0x1000001) / (double)0x1000000);
-
-        public static int Range(int min, int max) => max <= min ? min : s_Generator.Next(min, max);
+        public static int Range(int min, int max) => max <= min ? min : _Generator.Next(min, max);
     }
 
     public class AnimationCurve
     {
-        private float m_T0, m_V0, m_T1, m_V1;
+        private float _T0, _V0, _T1, _V1;
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve { m_T0 = timeStart, m_V0 = valueStart, m_T1 = timeEnd, m_V1 = valueEnd };
+            new AnimationCurve { _T0 = timeStart, _V0 = valueStart, _T1 = timeEnd, _V1 = valueEnd };
 
         public float Evaluate(float time)
         {
-            if (m_T1 <= m_T0)
+            if (_T1 <= _T0)
             {
-                return time < m_T1 ? m_V0 : m_V1;
+                return time < _T1 ? _V0 : _V1;
             }
-            float t = Mathf.Clamp01((time - m_T0) / (m_T1 - m_T0));
-            return m_V0 + (m_V1 - m_V0) * t * t * (3f - 2f * t);
+            float t = Mathf.Clamp01((time - _T0) / (_T1 - _T0));
+            return _V0 + (_V1 - _V0) * t * t * (3f - 2f * t);
         }
     }
 
@@ -323,7 +292,5 @@ namespace UnityEngine
 
         public Vector3 origin { get; set; }
         public Vector3 direction { get; set; }
-
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 }

@@ -103,7 +103,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider.transform; } }
         public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
     }
 
     public static class Physics
@@ -133,7 +132,7 @@ namespace UnityEngine
             {
                 float distance = collider.Contains(origin) ? -1 : collider.Cast(ray);
                 if (distance >= 0 && distance <= maxDistance)
-                    hits.Add(new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance) });
+                    hits.Add(new RaycastHit { collider = collider, distance = distance });
             }
             return hits.ToArray();
         }
