@@ -244,5 +244,17 @@ namespace Tests
             Assert.True(Nums(o, "part GridPart_Energy")[2] < 130);
             Assert.Equal(150, Nums(o, "part GridPart_Turret1")[2]);
         }
+
+        [Fact]
+        public void ReusedBeamDamagesOnlyForItsNewOwner()
+        {
+            // The beam ship's beam goes back to the pool when it dies, and the beam turret reuses it.
+            Play.Game("wait 5", "send BeamShip ReceiveDamage 999");
+            Build("0", "3.6", "SelectTurret2");
+            float before = Nums(Play.More("wait 1", "show"), "ship ProjectileShip")[2];
+            float after = Nums(Play.More("wait 1", "show"), "ship ProjectileShip")[2];
+            // Turret2's beam deals 15 per second.
+            Assert.Equal(15, before - after, 0);
+        }
     }
 }
