@@ -557,9 +557,9 @@ public class GridBehaviour : MonoBehaviour
 			Collider[] colliders = Physics.OverlapSphere(ConnectionCheck1.transform.position, 0.01f);
 			for(int j = 0; j < colliders.Length;j++)
 			{
-				// The hit collider's parent must exist and hold the GridBehaviour; otherwise
-				// transform.parent throws on a root collider.
-				if (colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
+				// The hit collider's parent must exist and hold the GridBehaviour; a root collider
+				// is skipped.
+				if (colliders[j].transform.parent && colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
 				{
 					GridBehaviour _gScript = colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>();
 					// Links are made both ways with the opposite side (1 to 4, 2 to 5, 3 to 6), so
@@ -577,7 +577,7 @@ public class GridBehaviour : MonoBehaviour
 			Collider[] colliders = Physics.OverlapSphere(ConnectionCheck2.transform.position, 0.01f);
 			for(int j = 0; j < colliders.Length;j++)
 			{
-				if (colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
+				if (colliders[j].transform.parent && colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
 				{
 					GridBehaviour _gScript = colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>();
 					_gScript.Connection5 = gameObject;
@@ -593,7 +593,7 @@ public class GridBehaviour : MonoBehaviour
 			Collider[] colliders = Physics.OverlapSphere(ConnectionCheck3.transform.position, 0.01f);
 			for(int j = 0; j < colliders.Length;j++)
 			{
-				if (colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
+				if (colliders[j].transform.parent && colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
 				{
 					GridBehaviour _gScript = colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>();
 					_gScript.Connection6 = gameObject;
@@ -609,7 +609,7 @@ public class GridBehaviour : MonoBehaviour
 			Collider[] colliders = Physics.OverlapSphere(ConnectionCheck4.transform.position, 0.01f);
 			for(int j = 0; j < colliders.Length;j++)
 			{
-				if (colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
+				if (colliders[j].transform.parent && colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
 				{
 					GridBehaviour _gScript = colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>();
 					_gScript.Connection1 = gameObject;
@@ -625,7 +625,7 @@ public class GridBehaviour : MonoBehaviour
 			Collider[] colliders = Physics.OverlapSphere(ConnectionCheck5.transform.position, 0.01f);
 			for(int j = 0; j < colliders.Length;j++)
 			{
-				if (colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
+				if (colliders[j].transform.parent && colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
 				{
 					GridBehaviour _gScript = colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>();
 					_gScript.Connection2 = gameObject;
@@ -641,7 +641,7 @@ public class GridBehaviour : MonoBehaviour
 			Collider[] colliders = Physics.OverlapSphere(ConnectionCheck6.transform.position, 0.01f);
 			for(int j = 0; j < colliders.Length;j++)
 			{
-				if (colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
+				if (colliders[j].transform.parent && colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>() && colliders[j].transform.tag == "grid")
 				{
 					GridBehaviour _gScript = colliders[j].transform.parent.gameObject.GetComponent<GridBehaviour>();
 					_gScript.Connection3 = gameObject;

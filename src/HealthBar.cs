@@ -35,6 +35,10 @@ public class HealthBar : MonoBehaviour
 			// leaves the image hidden for half of each cycle.
 			RepairImage.color = new Color(255,255,0, Mathf.Sin (10 * Time.time) );	
 		}
+		else
+		{
+			RepairImage.color = new Color(255,255,0,0);
+		}
 	}
 
 }

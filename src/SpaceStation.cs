@@ -224,7 +224,7 @@ public class SpaceStation : MonoBehaviour {
 		
 		set
 		{
-			RotationStick.value = Mathf.Clamp(RotationStick.minValue, RotationStick.maxValue, value);
+			RotationStick.value = Mathf.Clamp(value, RotationStick.minValue, RotationStick.maxValue);
 		}
 	}
 	

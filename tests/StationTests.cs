@@ -114,6 +114,10 @@ namespace Tests
             Assert.Equal(6, Count(start, "part GridPart_Empty"));
             Assert.Contains("part Core at 0.00,0.00 hp 1000.00 links 0", start);
 
+            // A collider with no parent on a check point must not cut a new cell's search short.
+            GameObject rock = new GameObject("Rock");
+            rock.AddComponent<SphereCollider>();
+            rock.transform.position = new Vector3(0, 0, 10.8f);
             Build("0 3.6", "Turret1");
             string chain = Build("0 7.2", "Turret1") + Play.More("wait 1.5", "show");
             Assert.Contains("part Core at 0.00,0.00 hp 1000.00 links 1", chain);
