@@ -107,9 +107,7 @@ public class EnergyBank : MonoBehaviour {
 	private void UpdateMaxEnergy()
 	{
 		MaxEnergy = CoreEnergy;
-		Energy[] energyRods = GetComponentsInChildren<Energy>();
-		
-		foreach(Energy energyRod in energyRods)
+		foreach(Energy energyRod in GetComponentsInChildren<Energy>())
 		{
 			MaxEnergy += energyRod.Capacity;
 		}

@@ -344,7 +344,7 @@ public class GridBehaviour : MonoBehaviour
 	private void SetupEnergy(GameObject shipComponentObj)
 	{
 		name = "GridPart_Energy";
-		ShipComponent = (Energy)shipComponentObj.GetComponent<Energy>();
+		ShipComponent = shipComponentObj.GetComponent<Energy>();
 		
 		AudioHandler.instance.PlayAudio( (int)AudioHandler.AudioClips.CoreExpand );
 	}
@@ -352,7 +352,7 @@ public class GridBehaviour : MonoBehaviour
 	private void SetupShield(GameObject shipComponentObj)
 	{
 		name = "GridPart_Shield";
-		ShipComponent = (Shield)shipComponentObj.GetComponent<Shield>();
+		ShipComponent = shipComponentObj.GetComponent<Shield>();
 		
 		AudioHandler.instance.PlayAudio( (int)AudioHandler.AudioClips.CoreExpand );
 	}
@@ -360,7 +360,7 @@ public class GridBehaviour : MonoBehaviour
 	private void SetupTurret1(GameObject shipComponentObj)
 	{
 		name = "GridPart_Turret1";
-		ShipComponent = (Turret)shipComponentObj.GetComponent<Turret>();
+		ShipComponent = shipComponentObj.GetComponent<Turret>();
 		
 		AudioHandler.instance.PlayAudio( (int)AudioHandler.AudioClips.CoreExpand );
 	}
@@ -368,7 +368,7 @@ public class GridBehaviour : MonoBehaviour
 	private void SetupTurret2(GameObject shipComponentObj)
 	{
 		name = "GridPart_Turret2";
-		ShipComponent = (Turret)shipComponentObj.GetComponent<Turret>();
+		ShipComponent = shipComponentObj.GetComponent<Turret>();
 		
 		AudioHandler.instance.PlayAudio( (int)AudioHandler.AudioClips.CoreExpand );
 	}
@@ -376,7 +376,7 @@ public class GridBehaviour : MonoBehaviour
 	private void SetupTurret3(GameObject shipComponentObj)
 	{
 		name = "GridPart_Turret3";
-		ShipComponent = (Turret)shipComponentObj.GetComponent<Turret>();
+		ShipComponent = shipComponentObj.GetComponent<Turret>();
 		
 		AudioHandler.instance.PlayAudio( (int)AudioHandler.AudioClips.CoreExpand );
 	}

@@ -90,7 +90,7 @@ public class ShipComponent : MonoBehaviour {
 		// partial.
 		for (int i = 0; i < 100; i++)
 		{
-			yield return new WaitForSeconds(RepairTime/100f);;
+			yield return new WaitForSeconds(RepairTime/100f);
 			if(Destroyed)
 			{
 				_RepairHitpointsRemaining = 0;

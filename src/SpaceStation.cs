@@ -67,20 +67,17 @@ public class SpaceStation : MonoBehaviour {
 		{
 			// This is the largest distance of any module from the world origin, never below 2.
 			float size = 2f;
-			Turret[] turrets = Turrets;
-			foreach (Turret turret in turrets)
+			foreach (Turret turret in Turrets)
 			{
 				if(turret.transform.position.magnitude > size)
 					size = turret.transform.position.magnitude;
 			}
-			Shield[] shields = Shields;
-			foreach (Shield shield in shields)
+			foreach (Shield shield in Shields)
 			{
 				if(shield.transform.position.magnitude > size)
 					size = shield.transform.position.magnitude;
 			}
-			Energy[] energies = Energies;
-			foreach (Energy en in energies)
+			foreach (Energy en in Energies)
 			{
 				if(en.transform.position.magnitude > size)
 					size = en.transform.position.magnitude;
