@@ -21,31 +21,31 @@ public class ShipBuilder : MonoBehaviour {
 	{
 		_BuildItemDict[eGridType.Turret1].Build(GridSelected);
 		// The sound plays whether or not Build succeeds.
-		AudioHandler.instance.PlayAudio(9);
+		AudioHandler.instance.PlayAudio((int)AudioHandler.AudioClips.Build);
 	}
 	
 	public void SelectTurret2()
 	{
 		_BuildItemDict[eGridType.Turret2].Build(GridSelected);
-		AudioHandler.instance.PlayAudio(9);
+		AudioHandler.instance.PlayAudio((int)AudioHandler.AudioClips.Build);
 	}
 	
 	public void SelectTurret3()
 	{
 		_BuildItemDict[eGridType.Turret3].Build(GridSelected);
-		AudioHandler.instance.PlayAudio(9);
+		AudioHandler.instance.PlayAudio((int)AudioHandler.AudioClips.Build);
 	}
 
 	public void SelectEnergy()
 	{
 		_BuildItemDict[eGridType.Energy].Build(GridSelected);
-		AudioHandler.instance.PlayAudio(9);
+		AudioHandler.instance.PlayAudio((int)AudioHandler.AudioClips.Build);
 	}
 	
 	public void SelectShield()
 	{
 		_BuildItemDict[eGridType.Shield].Build(GridSelected);
-		AudioHandler.instance.PlayAudio(9);
+		AudioHandler.instance.PlayAudio((int)AudioHandler.AudioClips.Build);
 	}
 	
 	void Awake()
