@@ -13,12 +13,12 @@ public class Wave : MonoBehaviour
     public GameObject WaveGUIPrefab;
     public Sprite Faction;
 
+    [Range(0, 100)]
+    public int Targeting;
     /// <summary>
     /// Higher Agility makes speed changes in orbit more likely. Each roll of 0..100 at or under
     /// Agility picks a new orbit speed.
     /// </summary>
-    [Range(0, 100)]
-    public int Targeting;
     [Range(0, 100)]
     [Header("AI")]
     public int Agility = 30;
